@@ -174,12 +174,11 @@ namespace DOCGEN.Klassen
 
             document.Save("x:\\docdemo\\unterschriften\\gaga.docx");
 
-            // Saves back into the input stream; the stream is not truncated first, so a shorter
-            // output can leave old bytes at the end.
-            document.Save(stream, docformat);
+            MemoryStream result = new MemoryStream();
+            document.Save(result, docformat);
             document.Close();
 
-            return System.Convert.ToBase64String(stream.ToArray()); ;
+            return System.Convert.ToBase64String(result.ToArray()); ;
         }
 
         /// <summary>

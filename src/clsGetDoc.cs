@@ -7,6 +7,7 @@ using Syncfusion.XlsIO;
 using Syncfusion.XlsIO.Implementation;
 using Syncfusion.Licensing;
 using Syncfusion.DocToPDFConverter;
+using Syncfusion.ExcelToPdfConverter;
 
 using Syncfusion.Pdf;
 using NLog;
@@ -304,9 +305,31 @@ namespace DOCGEN
 
         }
 
+        /// <summary>
+        /// Converts base64 Excel content to base64 PDF via ExcelToPdfConverter.
+        /// </summary>
         string Convert_Excel_To_PDF(string document)
         {
-            return "";
+            //Load an existing workbook
+            MemoryStream stream = new MemoryStream(System.Convert.FromBase64String(document));
+            using (ExcelEngine excelEngine = new ExcelEngine())
+            {
+                IWorkbook workbook = excelEngine.Excel.Workbooks.Open(stream);
+
+                //Instantiation of ExcelToPdfConverter
+                using (ExcelToPdfConverter converter = new ExcelToPdfConverter(workbook))
+                {
+                    //Convert the workbook into PDF document
+                    using (PdfDocument pdfDocument = converter.Convert())
+                    {
+                        //Saving the PDF to the MemoryStream
+                        MemoryStream mstream = new MemoryStream();
+                        pdfDocument.Save(mstream);
+
+                        return System.Convert.ToBase64String(mstream.ToArray());
+                    }
+                }
+            }
         }
     }
 }

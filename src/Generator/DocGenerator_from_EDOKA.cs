@@ -34,21 +34,18 @@ namespace DOCGEN.Generator
             DataTable dt = new DataTable();
             string FileType = "";
 
-            // The template is looked up by the DokumentID field and not by the dokumentid
-            // parameter, so that field must be set first.
-            dt = db.Get_Vorlage_By_DokumentID(DokumentID);
+            dt = db.Get_Vorlage_By_DokumentID(dokumentid);
             db.dsdaten.Tables.Clear();
 
             // Throws when no template row exists, because Rows[0] is read without a check.
             FileType = db.Get_ApplicationType_from_Vorlage(Convert.ToInt32(dt.Rows[0]["nr"].ToString()));
 
 
-            // FileType is upper-cased, so the "Word" case label can never match.
             switch (FileType.ToUpper())
             {
                 case "DOCX":
                 case "DOCM":
-                case "Word":
+                case "WORD":
                 case "DOC":
                 case "DOT":
                     SynFWord WordGen = new SynFWord();

@@ -43,9 +43,8 @@ namespace DOCGEN.Klassen
         {
 
             MemoryStream stream = new MemoryStream(EncodeExtensions.DecodeBase642ByteArray(base64));
-            // The template is opened as binary .doc format, and it is saved again in the format
-            // actually detected.
-            WordDocument document = new WordDocument(stream, Syncfusion.DocIO.FormatType.Doc);
+            // The template's format is detected on opening, and it is saved again in that format.
+            WordDocument document = new WordDocument(stream, Syncfusion.DocIO.FormatType.Automatic);
             string versionToSave = document.ActualFormatType.ToString();
             FormatType docformat = document.ActualFormatType;
 

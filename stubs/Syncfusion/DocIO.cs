@@ -43,9 +43,11 @@ namespace Syncfusion.DocIO.DLS
 
         public BookmarkCollection Bookmarks => new BookmarkCollection(this);
 
-        // Opens any Word package, whatever format is given: its format is read from its content type.
+        // Opens any Word package, its format read from its content type; binary .doc is not read.
         public void Open(Stream stream, FormatType formatType)
         {
+            if (formatType == FormatType.Doc)
+                throw new NotSupportedException("Binary .doc is not read");
             package = new Package(stream, "word");
             Xml = package.Xml(package.Main);
             // Docx, Docm, Dotx and Dotm follow each other in FormatType.

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
@@ -22,10 +23,17 @@ namespace DOCGEN.Tests
             data.DocValues.Add(new clsDocValue { TMBeginn = "Fehlt", Value = "nirgends" });
             data.DocValues.Add(new clsDocValue { TMBeginn = "TGEDKVornameNameLinksB99", Value = "Hans Muster" });
 
+            // The copy on x: can't be written where that name is a folder.
+            string copy = "x:\\docdemo\\unterschriften\\gaga.docx";
+            if (File.Exists(copy))
+                File.Delete(copy);
+            Directory.CreateDirectory(copy);
             var document = T.Xml(new SynFWord().Generate_Word(T.B64("template.docx"), data));
+            Directory.Delete(copy);
 
             Assert.Equal(new[] { "Anrede: Herr Muster", "VonNeuer Text", "Bis", "Betreff: Konto XXX", "Feldwert", "Example Bank", "", "Hans Muster" }, T.Paragraphs(document));
             Assert.Single(document.Descendants(T.W + "drawing"));
+            Assert.Contains("w:name=\"TGEDKVornameNameLinksB99\"", document.ToString());
         }
 
         [Fact]

@@ -76,6 +76,7 @@ namespace DOCGEN.Klassen
                                 System.Drawing.Image AHelperImage = System.Drawing.Image.FromFile("x:\\docdemo\\unterschriften\\signature1.png");
 
                                 paragraph.AppendPicture(AHelperImage);
+                                AHelperImage.Dispose();
                                 paragraph.AppendBreak(BreakType.LineBreak);
                                 paragraph.AppendText(dv.Value.ToString());
 
@@ -152,7 +153,7 @@ namespace DOCGEN.Klassen
                     int index = body.ChildEntities.IndexOf((textRange.OwnerParagraph as ParagraphItem).OwnerParagraph);
                     // The check index > 0 keeps index - 1 inside the collection.
                     if (index > 0 && body.ChildEntities[index - 1] is WParagraph && (body.ChildEntities[index - 1] as WParagraph).Items.Count == 0)
-                        body.ChildEntities.RemoveAt(index - 1);
+                        body.ChildEntities.RemoveAt(--index);
                     if (index + 1 < body.ChildEntities.Count && body.ChildEntities[index + 1] is WParagraph && (body.ChildEntities[index + 1] as WParagraph).Items.Count == 0)
                         for (int i = 0; i < 4; i++)
                         {
@@ -171,7 +172,11 @@ namespace DOCGEN.Klassen
 
 
 
-            document.Save("x:\\docdemo\\unterschriften\\gaga.docx");
+            try
+            {
+                document.Save("x:\\docdemo\\unterschriften\\gaga.docx");
+            }
+            catch { }
 
             MemoryStream result = new MemoryStream();
             document.Save(result, docformat);

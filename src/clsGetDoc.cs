@@ -124,10 +124,9 @@ namespace DOCGEN
         /// </summary>
         public string GetDocAsPDF(string Docid)
         {
-            Model.clsdok dok = GetDoc(Docid);
-         
             try
             {
+                Model.clsdok dok = GetDoc(Docid);
 
                 if (!string.IsNullOrWhiteSpace(dok.doktype))
                 {
@@ -264,6 +263,7 @@ namespace DOCGEN
             {
                 //Load the PDF document
                 PdfLoadedDocument ldoc = new PdfLoadedDocument(EncodeExtensions.DecodeBase642ByteArray(b64));
+                ldoc.Dispose();
                 return true;
             }
             catch (Exception ex)

@@ -52,7 +52,7 @@ namespace Syncfusion.Pdf
 
 namespace Syncfusion.Pdf.Parsing
 {
-    public class PdfLoadedDocument
+    public class PdfLoadedDocument : IDisposable
     {
         // Parses the bytes as a PDF; anything else throws.
         public PdfLoadedDocument(byte[] file)
@@ -60,6 +60,9 @@ namespace Syncfusion.Pdf.Parsing
             using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(file))
                 pdf.GetPage(1);
         }
+
+        // The parser is closed once the bytes are read, so nothing is left to release.
+        public void Dispose() { }
     }
 }
 

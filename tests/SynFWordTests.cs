@@ -1,6 +1,6 @@
-using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using DOCGEN.Klassen;
 using Model;

@@ -40,25 +40,22 @@ namespace DOCGEN
         /// </summary>
         public string test_filetype(string filename)
         {
-            string b64 = "";
-            b64 = this.ConvertFileToBase64(filename);
+            string b64 = this.ConvertFileToBase64(filename);
 
-            MemoryStream gaga = null;
-            MemoryStream docstream = null;
             // Word and Excel each get their own stream because a failed open can leave the stream
             // position moved.
-            gaga = new MemoryStream(Convert.FromBase64String(b64));
+            MemoryStream wordstream = new MemoryStream(Convert.FromBase64String(b64));
            
-            docstream = new MemoryStream(Convert.FromBase64String(b64));
+            MemoryStream excelstream = new MemoryStream(Convert.FromBase64String(b64));
 
             try
             {
-                if (this.Is_WordDocument(gaga))
+                if (this.Is_WordDocument(wordstream))
                 {
                     return "Word";
                 }
 
-                if (this.Is_ExcelDocument(docstream))
+                if (this.Is_ExcelDocument(excelstream))
                 {
                     return "Excel";
                 }
@@ -71,8 +68,8 @@ namespace DOCGEN
             catch { return ""; }
             finally {
 
-                gaga.Dispose();
-                docstream.Dispose();   
+                wordstream.Dispose();
+                excelstream.Dispose();   
 
             }
              
@@ -86,22 +83,20 @@ namespace DOCGEN
         /// </summary>
         public string Get_FileType(string b64)
         {
-            System.IO.MemoryStream gaga = null;
-            System.IO.MemoryStream docstream = null;
             // Invalid base64 throws here, before the try, so it reaches the caller instead of
             // returning "".
-            gaga = new MemoryStream(Convert.FromBase64String(b64));
+            MemoryStream wordstream = new MemoryStream(Convert.FromBase64String(b64));
             
-            docstream = new MemoryStream(Convert.FromBase64String(b64));
+            MemoryStream excelstream = new MemoryStream(Convert.FromBase64String(b64));
 
             try
             {
-                if (this.Is_WordDocument(gaga))
+                if (this.Is_WordDocument(wordstream))
                 {
                     return "W";
                 }
 
-                if (this.Is_ExcelDocument(docstream))
+                if (this.Is_ExcelDocument(excelstream))
                 {
                     return "X";
                 }
@@ -113,8 +108,8 @@ namespace DOCGEN
 
             }
             catch { return ""; } finally {
-                gaga.Dispose();   
-                docstream.Dispose();
+                wordstream.Dispose();   
+                excelstream.Dispose();
             }
             return "";
         }
@@ -160,7 +155,7 @@ namespace DOCGEN
 
 
             
-            }catch(Exception e) { return ""; }
+            }catch { return ""; }
           
         }
 
@@ -174,8 +169,7 @@ namespace DOCGEN
         {
 
             EDOKA_Database.EDOKA_DB db = new EDOKA_Database.EDOKA_DB(connectionstring);
-            Model.clsdok dok = new Model.clsdok("","","");
-            dok = db.GetDocumentAsBase64(Docid);
+            Model.clsdok dok = db.GetDocumentAsBase64(Docid);
                
             if (dok.doktype == "")
             {
@@ -212,18 +206,15 @@ namespace DOCGEN
             {
                 //Opens the Word document
                 wordDocument.Open(stream, Syncfusion.DocIO.FormatType.Automatic);
-                //Gets the Word version
-                string version = wordDocument.ActualFormatType.ToString();
                 return true;
             }
-            catch (Exception ex)
+            catch
             {
                 return false;
             }
             finally
             {
                 wordDocument.Dispose();
-                wordDocument = null;
 
             }
 
@@ -239,17 +230,15 @@ namespace DOCGEN
 
             try
             {
-                string ws = application.Workbooks.Open(stream).Version.ToString();
+                application.Workbooks.Open(stream);
                 return true;
             }
-            catch (Exception ex)
+            catch
             {
                 return false;
             }
             finally { 
                 excelEngine.Dispose();
-                application = null;
-                excelEngine = null;
             }
         }
 
@@ -266,13 +255,9 @@ namespace DOCGEN
                 ldoc.Dispose();
                 return true;
             }
-            catch (Exception ex)
+            catch
             {
                 return false;
-            }
-            finally
-            {
-
             }
 
         }

@@ -9,8 +9,6 @@ using Syncfusion.XlsIO.Implementation;
 
 namespace Syncfusion.XlsIO
 {
-    public enum ExcelVersion { Xlsx }
-
     public interface IApplication
     {
         IWorkbooks Workbooks { get; }
@@ -23,7 +21,6 @@ namespace Syncfusion.XlsIO
 
     public interface IWorkbook
     {
-        ExcelVersion Version { get; }
     }
 
     public class ExcelEngine : IDisposable
@@ -52,8 +49,6 @@ namespace Syncfusion.XlsIO.Implementation
         {
             package = new Package(stream, "sheet");
         }
-
-        public ExcelVersion Version => ExcelVersion.Xlsx;
 
         // The texts of each row's cells, sheet after sheet.
         internal IEnumerable<string> RowTexts()

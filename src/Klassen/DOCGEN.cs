@@ -45,7 +45,6 @@ namespace DOCGEN.Klassen
             MemoryStream stream = new MemoryStream(EncodeExtensions.DecodeBase642ByteArray(base64));
             // The template's format is detected on opening, and it is saved again in that format.
             WordDocument document = new WordDocument(stream, Syncfusion.DocIO.FormatType.Automatic);
-            string versionToSave = document.ActualFormatType.ToString();
             FormatType docformat = document.ActualFormatType;
 
 
@@ -73,10 +72,10 @@ namespace DOCGEN.Klassen
                                 //Create a new paragraph to add it after the bookmark
                                 IWParagraph paragraph = new WParagraph(document);
                                 paragraph.AppendBreak(BreakType.LineBreak);
-                                System.Drawing.Image AHelperImage = System.Drawing.Image.FromFile("x:\\docdemo\\unterschriften\\signature1.png");
+                                System.Drawing.Image signatureImage = System.Drawing.Image.FromFile("x:\\docdemo\\unterschriften\\signature1.png");
 
-                                paragraph.AppendPicture(AHelperImage);
-                                AHelperImage.Dispose();
+                                paragraph.AppendPicture(signatureImage);
+                                signatureImage.Dispose();
                                 paragraph.AppendBreak(BreakType.LineBreak);
                                 paragraph.AppendText(dv.Value.ToString());
 
@@ -149,8 +148,8 @@ namespace DOCGEN.Klassen
                 foreach (TextSelection selection in document.FindAll("Example Bank", false, true))
                 {
                     WTextRange textRange = selection.GetAsOneRange();
-                    WTextBody body = (textRange.OwnerParagraph as ParagraphItem).OwnerTextBody;
-                    int index = body.ChildEntities.IndexOf((textRange.OwnerParagraph as ParagraphItem).OwnerParagraph);
+                    WTextBody body = textRange.OwnerParagraph.OwnerTextBody;
+                    int index = body.ChildEntities.IndexOf(textRange.OwnerParagraph);
                     // The check index > 0 keeps index - 1 inside the collection.
                     if (index > 0 && body.ChildEntities[index - 1] is WParagraph && (body.ChildEntities[index - 1] as WParagraph).Items.Count == 0)
                         body.ChildEntities.RemoveAt(--index);
@@ -182,7 +181,7 @@ namespace DOCGEN.Klassen
             document.Save(result, docformat);
             document.Close();
 
-            return System.Convert.ToBase64String(result.ToArray()); ;
+            return System.Convert.ToBase64String(result.ToArray());
         }
 
         /// <summary>
@@ -309,7 +308,7 @@ namespace DOCGEN.Klassen
             //Create a new Bitmap image
             System.Drawing.Bitmap b = new System.Drawing.Bitmap(imgToResize, size);
 
-            return (System.Drawing.Image)b;
+            return b;
 
         }
 

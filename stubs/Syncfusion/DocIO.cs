@@ -194,7 +194,7 @@ namespace Syncfusion.DocIO.DLS
     {
         internal ParagraphItem(WordDocument document, XElement x) : base(document, x) { }
 
-        public WParagraph OwnerParagraph => (WParagraph)Document.Wrap(X.AncestorsAndSelf(W + "p").FirstOrDefault());
+        public WParagraph OwnerParagraph => (WParagraph)Document.Wrap(X.Ancestors(W + "p").FirstOrDefault());
 
         public WTextBody OwnerTextBody => (WTextBody)Document.Wrap(X.Ancestors().FirstOrDefault(a => a.Name == W + "body" || a.Name == W + "tc"));
     }

@@ -31,14 +31,11 @@ namespace DOCGEN.Generator
         public string Generate_Doc_EDOKA(string dokumentid)
         {
             EDOKA_DB db = new EDOKA_DB(connectionstring);
-            DataTable dt = new DataTable();
-            string FileType = "";
-
-            dt = db.Get_Vorlage_By_DokumentID(dokumentid);
+            DataTable dt = db.Get_Vorlage_By_DokumentID(dokumentid);
             db.dsdaten.Tables.Clear();
 
             // Throws when no template row exists, because Rows[0] is read without a check.
-            FileType = db.Get_ApplicationType_from_Vorlage(Convert.ToInt32(dt.Rows[0]["nr"].ToString()));
+            string FileType = db.Get_ApplicationType_from_Vorlage(Convert.ToInt32(dt.Rows[0]["nr"].ToString()));
 
 
             switch (FileType.ToUpper())
